@@ -34,7 +34,14 @@ namespace DralaLin.Net
 		public QueryStringField this[string index]
 		{
 			get { return this.GetFromName(index); }
-			set { this.GetFromName(index); }
+			set
+			{
+				QueryStringField field = this.GetFromName(index);
+				if (field == null)
+					this.fields.Add(value);
+				else
+					this.fields[this.fields.IndexOf(field)] = value;
+			}
 		}
 
 		public QueryStringFields Fields

@@ -158,15 +158,6 @@ namespace DralaLin.Net
 				this.domain = dport[0];
 			}
 
-			// Everything before the last '/' is the directory, so "a/b/c.htm?x=1" gives directory
-			// "a/b". A '/' inside the query or anchor would be taken as part of the path.
-			pos = url.LastIndexOf("/");
-			if (pos > -1)
-			{
-				this.directory = url.Substring(0, pos);
-				url = url.Substring(pos + 1);
-			}
-
 			// The anchor is cut before the query, so "f.htm?x=1#top" gives anchor "top" and query
 			// "?x=1".
 			pos = url.IndexOf("#");
@@ -182,6 +173,15 @@ namespace DralaLin.Net
 			{
 				this.querystring = QueryString.Parse(url.Substring(pos));
 				url = url.Substring(0, pos);
+			}
+
+			// Everything before the last '/' is the directory, so "a/b/c.htm?x=1" gives directory
+			// "a/b". The anchor and query are already cut off, so a '/' inside them stays there.
+			pos = url.LastIndexOf("/");
+			if (pos > -1)
+			{
+				this.directory = url.Substring(0, pos);
+				url = url.Substring(pos + 1);
 			}
 
 			// filename and extension

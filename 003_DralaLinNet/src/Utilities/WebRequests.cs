@@ -17,9 +17,7 @@ namespace DralaLin.Net.Utilities
 			// The response object is never closed here, only its reader; a non-success status
 			// throws WebException from GetResponse.
 			HttpWebResponse response = (HttpWebResponse)req.GetResponse();
-			// The response is read as ASCII regardless of its declared charset, so non-ASCII bytes
-			// are lost.
-			StreamReader sr = new StreamReader(response.GetResponseStream(), Encoding.ASCII);
+			StreamReader sr = new StreamReader(response.GetResponseStream());
 			string result = sr.ReadToEnd();
 			sr.Close();
 			return result;
@@ -32,9 +30,8 @@ namespace DralaLin.Net.Utilities
 			Uri postUrl = new Uri(url);
 			HttpWebRequest req = (HttpWebRequest)WebRequest.Create(postUrl);
 			req.Method = "POST";
-			// The length is set from the character count while the writer encodes UTF-8 by
-			// default, so a body with non-ASCII characters sends more bytes than declared.
-			req.ContentLength = body.Length;
+			// The writer encodes UTF-8 by default, so the length is that of the UTF-8 bytes.
+			req.ContentLength = Encoding.UTF8.GetByteCount(body);
 			// The body is sent as given; the caller must already have it form-encoded.
 			req.ContentType = "application/x-www-form-urlencoded";
 
