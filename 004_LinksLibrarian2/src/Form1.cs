@@ -201,6 +201,7 @@ namespace LinksLibrarian2
 			try
 			{
 				LinkTree temp = (LinkTree)LinkTreeBinarySerializer.ReadFile(filename);
+				lasttree = null;
 				tree = new TreeManager(temp);
 				tree.OnTreeChanged += new EventHandler(tree_OnTreeChanged);
 				tree_OnTreeChanged(this, EventArgs.Empty);
@@ -1501,6 +1502,7 @@ namespace LinksLibrarian2
 			if(lf == null || e.Label == null)
 			{
 				e.CancelEdit = true;
+				changing = false;
 				return;
 			}
 			lf.Name = e.Label;
@@ -1759,7 +1761,9 @@ namespace LinksLibrarian2
 								int index = AddIcon(elf.IsDirectory ? elf.Path : System.IO.Path.Combine(elf.Path, elf.File));
 								// Create list view item
 								ListViewItem lvi = new ListViewItem(elf.Name, index);
-								lvi.SubItems.Add(elf.Description == null || elf.Description.Equals(string.Empty) ? elf.ToString() : elf.Description);
+								lvi.SubItems.Add(elf.IsDirectory ? "Folder" : "File");
+								lvi.SubItems.Add(elf.ToString());
+								lvi.SubItems.Add(elf.Description == null || elf.Description.Equals(string.Empty) ? string.Empty : elf.Description);
 								lvi.Tag = elf;
 								LinkBox.Items.Add(lvi);
 							}

@@ -158,7 +158,7 @@ namespace LinksLibrarian2
 			}
 			if(!Uri.TryCreate(txtUrl.Text.Trim(), UriKind.Absolute, out url) || (url.Scheme != Uri.UriSchemeHttp && url.Scheme != Uri.UriSchemeHttps && url.Scheme != Uri.UriSchemeFtp))
 			{
-				lblError.Text = "Please enter a web address, such as http://www.example.com/.";
+				lblError.Text = "Please enter a web address (http, https or ftp).";
 				return;
 			}
 			if(link == null)

@@ -1,8 +1,8 @@
 using System;
-using System.Collections.Specialized;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
@@ -93,6 +93,91 @@ public class FormTests : IDisposable
 		Get<Button>(dialog, "btnOK").PerformClick();
 	}
 
+	static string Shortcut(string dir, string target, string description, string arguments)
+	{
+		// A .lnk file as Windows writes it: header, LinkInfo with a local base path, then the strings.
+		MemoryStream ms = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(ms);
+		byte[] path = Encoding.Default.GetBytes(target + "\0");
+		w.Write(0x4C);
+		w.Write(new Guid("00021401-0000-0000-C000-000000000046").ToByteArray());
+		w.Write(0x02 | 0x04 | 0x20 | 0x80);
+		w.Write(new byte[0x4C - 24]);
+		w.Write(0x1C + 17 + path.Length + 1);
+		w.Write(0x1C);
+		w.Write(1);
+		w.Write(0x1C);
+		w.Write(0x1C + 17);
+		w.Write(0);
+		w.Write(0x1C + 17 + path.Length);
+		w.Write(new byte[] { 0x11, 0, 0, 0, 3, 0, 0, 0, 0, 0, 0, 0, 0x10, 0, 0, 0, 0 });
+		w.Write(path);
+		w.Write((byte)0);
+		foreach (string text in new string[] { description, arguments })
+		{
+			w.Write((ushort)text.Length);
+			w.Write(Encoding.Unicode.GetBytes(text));
+		}
+		string file = Path.Combine(dir, "echo.lnk");
+		File.WriteAllBytes(file, ms.ToArray());
+		return file;
+	}
+
+	Point Center(TreeNode node)
+	{
+		return Tree.PointToScreen(new Point(node.Bounds.X + 5, node.Bounds.Y + node.Bounds.Height / 2));
+	}
+
+	void Select(string path)
+	{
+		Tree.SelectedNode = Find(Tree.Nodes[0], path);
+		Application.DoEvents();
+	}
+
+	static TreeNode Find(TreeNode node, string path)
+	{
+		foreach (string name in path.Split('/'))
+			foreach (TreeNode sub in node.Nodes)
+				if (sub.Text == name)
+				{
+					node = sub;
+					break;
+				}
+		return node;
+	}
+
+	// Types a new label into the edit box that BeginEdit opened, and ends the edit as Enter does.
+	static void Rename(Control owner, Action endEdit, string label)
+	{
+		foreach (Control c in owner.Controls)
+			if (c is TextBox && c.Visible)
+				c.Text = label;
+		endEdit();
+		Application.DoEvents();
+	}
+
+	void RenameFolder(string path, string label)
+	{
+		TreeNode node = Find(Tree.Nodes[0], path);
+		Rename(Tree, delegate { node.EndEdit(false); }, label);
+	}
+
+	// Presses the mouse on a folder, then drops it on another (key state 8: Ctrl held, a copy).
+	void DragFolder(string from, string to, int keyState)
+	{
+		Point start = Tree.PointToClient(Center(Find(Tree.Nodes[0], from)));
+		Point end = Center(Find(Tree.Nodes[0], to));
+		Call(form, "FolderBox_MouseDown", Tree, new MouseEventArgs(MouseButtons.Left, 1, start.X, start.Y, 0));
+		Call(form, "FolderBox_DragDrop", Tree, new DragEventArgs(new DataObject(Find(Tree.Nodes[0], from)), keyState, end.X, end.Y, DragDropEffects.All, DragDropEffects.Move));
+		Application.DoEvents();
+	}
+
+	void Key(string handler, Keys keys)
+	{
+		Call(form, handler, Tree, new KeyEventArgs(keys));
+		Application.DoEvents();
+	}
+
 	TreeView Tree { get { return Get<TreeView>(form, "FolderBox"); } }
 	ListView List { get { return Get<ListView>(form, "LinkBox"); } }
 	TreeManager Manager { get { return Get<TreeManager>(form, "tree"); } }
@@ -131,7 +216,7 @@ public class FormTests : IDisposable
 			Fill(dialog, "txtUrl", "http://127.0.0.1:8000/", "txtDescription", "local");
 		});
 		Click(form, "mnuLinks_NewWebLink");
-		Assert.Equal("Please enter a name.;Please enter a web address, such as http://www.example.com/.", errors);
+		Assert.Equal("Please enter a name.;Please enter a web address (http, https or ftp).", errors);
 		Assert.Equal("Home|URL|http://127.0.0.1:8000/|local", Row(0));
 		Assert.EndsWith(" *", form.Text);
 
@@ -194,5 +279,244 @@ public class FormTests : IDisposable
 		OnModal(delegate(Form dialog) { Fill(dialog, "txtFolder", "/tmp"); });
 		Click(form, "ctxLink_Edit");
 		Assert.Equal("Temp|Folder|/tmp|work", Row(0));
+	}
+
+	[Fact]
+	public void Project_SavesOpensXmlAndBinaryLibrariesAndReportsOtherFiles()
+	{
+		Click(form, "mnuLinks_NewFolder");
+		RenameFolder("New Folder", "Work");
+		Select("Work");
+		Call(form, "LinkBox_DragDrop", List, new DragEventArgs(new DataObject(System.Windows.Forms.DataFormats.FileDrop, new string[] { "/bin/echo", dir }), 0, 0, 0, DragDropEffects.Link, DragDropEffects.Link));
+		string file = Path.Combine(dir, "lib.lnklib");
+		form.GetType().GetField("filename", Private).SetValue(form, file);
+		Click(form, "mnuProject_Save");
+		Assert.Equal("Links Librarian", form.Text);
+
+		Form1 opened = Start(new Form1(file));
+		Get<TreeView>(opened, "FolderBox").SelectedNode = Find(Get<TreeView>(opened, "FolderBox").Nodes[0], "Work");
+		ListView list = Get<ListView>(opened, "LinkBox");
+		Assert.Equal("echo|File|/bin/echo|", list.Items[0].SubItems[0].Text + "|" + list.Items[0].SubItems[1].Text + "|" + list.Items[0].SubItems[2].Text + "|" + list.Items[0].SubItems[3].Text);
+		list.Items[1].Selected = true;
+		Call(opened, "LinkBox_KeyDown", list, new KeyEventArgs(Keys.Delete));
+		Assert.Single(Get<TreeManager>(opened, "tree").Root.ChildTrees[0].ShortCuts);
+		opened.Dispose();
+
+		string binary = Path.Combine(dir, "old.lnklib");
+		using (FileStream fs = File.Create(binary))
+			new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, new LinkTree("Old"));
+		form.GetType().GetField("filename", Private).SetValue(form, binary);
+		Answer("No");
+		Call(form, "OpenFile");
+		Assert.Equal("Old", Tree.Nodes[0].Text);
+		Assert.Same(Manager.Root, Tree.SelectedNode.Tag);
+
+		string caption = null;
+		OnModal(delegate(Form box) { caption = box.Text; box.Close(); });
+		form.GetType().GetField("filename", Private).SetValue(form, Path.Combine(dir, "missing.xml"));
+		Call(form, "OpenFile");
+		Assert.Equal("Error", caption);
+		Assert.Equal("Old", Tree.Nodes[0].Text);
+	}
+
+	[Fact]
+	public void Project_NewAsksToSaveThenEditsTheNewRootsLabel()
+	{
+		Click(form, "mnuLinks_NewFolder");
+		string question = null;
+		OnModal(delegate(Form box) { question = box.Text; Answer("No"); });
+		Click(form, "mnuProject_New");
+		Assert.Equal("Save Changes", question);
+		Assert.Equal("Link Library", Tree.Nodes[0].Text);
+		Assert.Empty(Tree.Nodes[0].Nodes);
+		Assert.True(Tree.Nodes[0].IsEditing);
+	}
+
+	[Fact]
+	public void Closing_CanBeCancelledAndKeepsThePlaceOfTheWindow()
+	{
+		string config = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Form.config");
+		File.Delete(config);
+		Click(form, "mnuLinks_NewFolder");
+		Answer("Cancel");
+		form.Close();
+		Assert.True(form.Visible);
+		form.Location = new Point(30, 40);
+		form.Size = new Size(500, 300);
+		Answer("No");
+		form.Close();
+		Assert.False(form.Visible);
+		form = Start(new Form1());
+		Assert.Equal(new Rectangle(30, 40, 500, 300), form.Bounds);
+		File.Delete(config);
+	}
+
+	[Fact]
+	public void Folders_AreAddedRenamedDeletedAndDraggedOntoEachOther()
+	{
+		Click(form, "mnuLinks_NewFolder");
+		Assert.True(Find(Tree.Nodes[0], "New Folder").IsEditing);
+		RenameFolder("New Folder", "Work");
+		Select("");
+		Click(form, "mnuLinks_NewFolder");
+		RenameFolder("New Folder", "Docs");
+		Select("Docs");
+		Click(form, "mnuLinks_NewFolder");
+		Assert.Equal("Default\\Docs\\New Folder", Manager.GetPath(Manager.Root.ChildTrees[1].ChildTrees[0]));
+
+		DragFolder("Docs", "Work", 8);
+		Assert.Equal("New Folder", Find(Tree.Nodes[0], "Work/Docs/New Folder").Text);
+		DragFolder("Docs", "Work", 0);
+		Assert.Single(Manager.Root.ChildTrees);
+		Assert.Equal(2, Manager.Root.ChildTrees[0].ChildTrees.Count);
+
+		Select("Work/Docs");
+		Key("FolderBox_KeyUp", Keys.Delete);
+		Assert.Single(Manager.Root.ChildTrees[0].ChildTrees);
+		Assert.Equal("Work", Tree.SelectedNode.Text);
+	}
+
+	void Drop(params string[] files)
+	{
+		Call(form, "LinkBox_DragDrop", List, new DragEventArgs(new DataObject(System.Windows.Forms.DataFormats.FileDrop, files), 0, 0, 0, DragDropEffects.Link, DragDropEffects.Link));
+	}
+
+	[Fact]
+	public void DroppedFilesAndAddressesBecomeLinksWithTheirIcons()
+	{
+		string url = Path.Combine(dir, "Home.url");
+		File.WriteAllText(url, "[InternetShortcut]\r\nURL=http://127.0.0.1:8000/docs/\r\n");
+		string text = Path.Combine(dir, "notes.txt");
+		File.WriteAllText(text, "notes");
+		Drop(url, Shortcut(dir, "/bin/echo", "says hello", "-n hello"), dir, text);
+		DataObject address = new DataObject();
+		address.SetData("UniformResourceLocator", new MemoryStream(Encoding.ASCII.GetBytes("http://127.0.0.1:8000/a.htm\0")));
+		Call(form, "LinkBox_DragDrop", List, new DragEventArgs(address, 0, 0, 0, DragDropEffects.Link, DragDropEffects.Link));
+		Assert.Equal("Home|URL|http://127.0.0.1:8000/docs/|", Row(0));
+		Assert.Equal("echo|File|/bin/echo -n hello|says hello", Row(1));
+		Assert.Equal(Path.GetFileName(dir) + "|Folder|" + dir + "|", Row(2));
+		Assert.Equal("notes.txt|File|" + text + "|", Row(3));
+		Assert.Equal("http://127.0.0.1:8000/a.htm", List.Items[4].Text);
+		Assert.Equal(5, Manager.Root.ShortCuts.Count);
+		Assert.Equal(2, List.Items[2].ImageIndex);
+		Assert.Equal(4, List.Items[4].ImageIndex);
+		Assert.True(List.Items[3].ImageIndex >= 5);
+
+		Select("");
+		Point root = Center(Tree.Nodes[0]);
+		Call(form, "FolderBox_DragDrop", Tree, new DragEventArgs(new DataObject(System.Windows.Forms.DataFormats.FileDrop, new string[] { "/bin/echo" }), 0, root.X, root.Y, DragDropEffects.Link, DragDropEffects.Link));
+		Assert.Equal("/bin/echo", Manager.Root.ShortCuts[5].ToString());
+		Assert.Equal("File|/bin/echo|", Row(5).Substring(Row(5).IndexOf('|') + 1));
+	}
+
+	[Fact]
+	public void LinksAreRenamedDeletedSortedAndViewed()
+	{
+		Drop("/bin/sh", "/bin/echo", dir);
+		Manager.Root.ShortCuts[2].Description = "a folder";
+		List.Items[0].Selected = true;
+		Call(form, "LinkBox_Enter", List, EventArgs.Empty);
+		Click(form, "mnuLinks_Rename");
+		Call(form, "LinkBox_AfterLabelEdit", List, new LabelEditEventArgs(0));
+		Key("LinkBox_KeyDown", Keys.Delete);
+		Assert.Equal(2, Manager.Root.ShortCuts.Count);
+		List.Items[0].Selected = true;
+		Click(form, "mnuLinks_Rename");
+		Call(form, "LinkBox_AfterLabelEdit", List, new LabelEditEventArgs(0, "Zed"));
+		Assert.Equal("Zed", Manager.Root.ShortCuts[0].Name);
+
+		Click(form, "menuItem4");
+		Assert.Equal("Zed", List.Items[1].Text);
+		Click(form, "menuItem5");
+		Assert.Equal("Folder", List.Items[1].SubItems[1].Text);
+		Call(form, "listView1_ColumnClick", List, new ColumnClickEventArgs(3));
+		Assert.Equal("a folder", List.Items[1].SubItems[3].Text);
+		Click(form, "mnuView_List");
+		Assert.Equal(View.List, List.View);
+		Assert.False(Get<MenuItem>(form, "mnuView_Details").Checked);
+		Click(form, "mnuView_SmallIcons");
+		Assert.Equal(View.SmallIcon, List.View);
+	}
+
+	[Fact]
+	public void LinksAreCopiedPastedSelectedAndDraggedToFolders()
+	{
+		Click(form, "mnuLinks_NewFolder");
+		RenameFolder("New Folder", "Work");
+		Select("");
+		Drop("/bin/sh", "/bin/echo");
+		Click(form, "menuItem9");
+		Assert.Equal(2, List.SelectedItems.Count);
+		Key("LinkBox_KeyDown", Keys.Control | Keys.C);
+		Assert.Equal("/bin\\sh\n/bin\\echo", Clipboard.GetDataObject().GetData(typeof(string)));
+		Clipboard.SetDataObject("http://127.0.0.1:8000/\n" + dir);
+		Select("Work");
+		Key("LinkBox_KeyDown", Keys.Control | Keys.V);
+		Assert.Equal("http://127.0.0.1:8000/|URL|http://127.0.0.1:8000/|", Row(0));
+		Assert.Equal(Path.GetFileName(dir) + "|Folder|" + dir + "|", Row(1));
+
+		Select("");
+		Point work = Center(Find(Tree.Nodes[0], "Work"));
+		List.Items[1].Selected = false;
+		Call(form, "FolderBox_DragDrop", Tree, new DragEventArgs(new DataObject(List.Items[0]), 8, work.X, work.Y, DragDropEffects.All, DragDropEffects.Copy));
+		Assert.Equal(2, Manager.Root.ShortCuts.Count);
+		Assert.Equal(3, Manager.Root.ChildTrees[0].ShortCuts.Count);
+		Click(form, "menuItem9");
+		Call(form, "FolderBox_DragDrop", Tree, new DragEventArgs(new DataObject(List.Items[0]), 0, work.X, work.Y, DragDropEffects.All, DragDropEffects.Move));
+		Assert.Empty(Manager.Root.ShortCuts);
+		Assert.Equal(5, Manager.Root.ChildTrees[0].ShortCuts.Count);
+	}
+
+	[Fact]
+	public void LinksOpenTheirProgramsAndShowWhatFails()
+	{
+		string prog = Path.Combine(dir, "prog");
+		File.WriteAllText(prog, "#!/bin/sh\necho \"$@\" > " + Path.Combine(dir, "out") + "\n");
+		Process.Start("chmod", "+x " + prog).WaitForExit();
+		OnModal(delegate(Form dialog) { Fill(dialog, "txtName", "prog", "txtFile", prog, "txtArguments", "a b"); });
+		Click(form, "mnuLinks_NewAppLink");
+		List.Items[0].Selected = true;
+		Key("LinkBox_KeyDown", Keys.Enter);
+		for (int i = 0; i < 100 && !File.Exists(Path.Combine(dir, "out")); i++)
+			System.Threading.Thread.Sleep(50);
+		System.Threading.Thread.Sleep(100);
+		Assert.Equal("a b\n", File.ReadAllText(Path.Combine(dir, "out")));
+
+		Drop(Path.Combine(dir, "missing"));
+		List.Items[0].Selected = false;
+		List.Items[1].Selected = true;
+		string caption = null;
+		OnModal(delegate(Form box) { caption = box.Text; box.Close(); });
+		Call(form, "LinkBox_DoubleClick", List, EventArgs.Empty);
+		Assert.Equal("Error", caption);
+	}
+
+	[Fact]
+	public void CaptureAddsShellWindowsAndProgramsToTheSelectedFolder()
+	{
+		Environment.SetEnvironmentVariable("SHELLWINDOWS", "explorer.exe|file://" + dir + "|docs;iexplore.exe|http://127.0.0.1:8000/|Home");
+		Click(form, "mnuCapture_Folders");
+		Click(form, "mnuCapture_IEs");
+		Assert.Equal("docs|Folder|" + dir + "|", Row(0));
+		Assert.Equal("Home|URL|http://127.0.0.1:8000/|", Row(1));
+		Click(form, "mnuCapture_Applications");
+		Assert.Contains(Process.GetCurrentProcess().MainModule.FileName, List.Items.Cast<ListViewItem>().Select(item => item.SubItems[2].Text));
+	}
+
+	[Fact]
+	public void TrayIconHidesAndShowsTheWindow()
+	{
+		Call(form, "notifyIcon1_Click", form, EventArgs.Empty);
+		Assert.False(form.Visible);
+		Call(form, "notifyIcon1_Click", form, EventArgs.Empty);
+		Assert.True(form.Visible);
+		Click(form, "mnuCtx_Hide");
+		Assert.False(form.Visible);
+		Assert.True(Get<MenuItem>(form, "mnuCtx_Hide").Checked);
+		Click(form, "mnuCtx_Show");
+		Assert.True(form.Visible);
+		object[] minimize = { Message.Create(form.Handle, 0x0112, (IntPtr)0xF020, IntPtr.Zero) };
+		Call(form, "WndProc", minimize);
+		Assert.False(form.Visible);
 	}
 }
