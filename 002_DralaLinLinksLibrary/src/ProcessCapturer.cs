@@ -33,7 +33,7 @@ namespace DralaLin.LinksLibrary {
       return res;
     }
     /// <summary>
-    /// One link per program file; processes that cannot be read are skipped.
+    /// One link per program file; processes that cannot be read or have no program file are skipped.
     /// </summary>
     static ShortCuts CaptureProcesses(bool windowed,bool windowless) {
       ShortCuts res=new ShortCuts();
@@ -43,7 +43,7 @@ namespace DralaLin.LinksLibrary {
           bool hasWindow=p.MainWindowHandle!=IntPtr.Zero;
           if (hasWindow?!windowed:!windowless) continue;
           string file=p.MainModule.FileName;
-          if (files.Contains(file)) continue;
+          if (files.Contains(file) || !System.IO.File.Exists(file)) continue;
           files.Add(file);
           res.Add(new ExeShortCut(p.ProcessName,file));
         } catch {

@@ -821,6 +821,7 @@ namespace LinksLibrarian2
 				return;
 			}
 			filename = null;
+			lasttree = null;
 			tree = new TreeManager();
 			tree.OnTreeChanged += new EventHandler(tree_OnTreeChanged);
 			tree_OnTreeChanged(this, EventArgs.Empty);

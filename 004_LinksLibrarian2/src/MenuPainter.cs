@@ -35,15 +35,16 @@ namespace DralaLin.Windows.Controls.Menus
 		#region Methods....
 
 		/// <summary>
-		/// Shows the image at index left of the item's text; an item outside the menu is owner-drawn too.
+		/// Shows the image at index left of the item's text; the items of a menu outside the main one
+		/// (a context menu) are owner-drawn too.
 		/// </summary>
 		public void SetMenuImage(MenuItem item, int index)
 		{
-			Paint(item);
+			PaintItems(item.Parent);
 			indexes[item] = index;
 		}
 
-		private void PaintItems(MenuItem parent)
+		private void PaintItems(Menu parent)
 		{
 			foreach(MenuItem item in parent.MenuItems)
 			{
@@ -54,7 +55,7 @@ namespace DralaLin.Windows.Controls.Menus
 
 		private void Paint(MenuItem item)
 		{
-			if(item.OwnerDraw)
+			if(item.OwnerDraw || !item.Visible)
 			{
 				return;
 			}

@@ -330,6 +330,7 @@ public class FormTests : IDisposable
 		Assert.Equal("Link Library", Tree.Nodes[0].Text);
 		Assert.Empty(Tree.Nodes[0].Nodes);
 		Assert.True(Tree.Nodes[0].IsEditing);
+		Assert.Same(Manager.Root, Tree.SelectedNode.Tag);
 	}
 
 	[Fact]
