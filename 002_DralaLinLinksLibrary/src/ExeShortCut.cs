@@ -78,7 +78,10 @@ namespace DralaLin.LinksLibrary {
         return file==null || file.Length==0;
       }
     }
-    string ArgumentLine {
+    /// <summary>
+    /// The arguments as one line, separated by spaces.
+    /// </summary>
+    public string ArgumentLine {
       get {
         string[] args=new string[arguments.Count];
         arguments.CopyTo(args,0);

@@ -46,9 +46,7 @@ namespace LinksLibrarian2
 			this.link = link;
 			txtName.Text = link.Name;
 			txtFile.Text = System.IO.Path.Combine(link.Path, link.File);
-			string[] args = new string[link.Arguments.Count];
-			link.Arguments.CopyTo(args, 0);
-			txtArguments.Text = string.Join(" ", args);
+			txtArguments.Text = link.ArgumentLine;
 			txtDescription.Text = link.Description;
 			txtLogin.Text = link.Login;
 			txtPassword.Text = link.Password;

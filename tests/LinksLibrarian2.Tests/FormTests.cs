@@ -26,11 +26,8 @@ public class FormTests : IDisposable
 
 	public void Dispose()
 	{
-		foreach (Form1 f in new Form1[] { form })
-		{
-			f.GetType().GetField("dirty", Private).SetValue(f, false);
-			f.Close();
-		}
+		form.GetType().GetField("dirty", Private).SetValue(form, false);
+		form.Close();
 	}
 
 	static Form1 Start(Form1 f)
