@@ -25,11 +25,6 @@ namespace SHDocVw {
         windows.Add(ie);
       }
     }
-    public int Count {
-      get {
-        return windows.Count;
-      }
-    }
     public IEnumerator GetEnumerator() {
       return windows.GetEnumerator();
     }

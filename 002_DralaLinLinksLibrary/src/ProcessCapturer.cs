@@ -19,7 +19,7 @@ namespace DralaLin.LinksLibrary {
     public static ShortCuts CaptureFolders() {
       ShortCuts res=new ShortCuts();
       foreach (SHDocVw.InternetExplorer ie in new SHDocVw.ShellWindows()) {
-        if (ie.FullName.ToLower().EndsWith("explorer.exe")) 
+        if (ie.FullName.ToLower().EndsWith("explorer.exe") && ie.LocationURL.Length>0) 
           res.Add(new ExeShortCut(ie.LocationName,new Uri(ie.LocationURL).LocalPath));
       }
       return res;
@@ -27,7 +27,7 @@ namespace DralaLin.LinksLibrary {
     public static ShortCuts CaptureIEs() {
       ShortCuts res=new ShortCuts();
       foreach (SHDocVw.InternetExplorer ie in new SHDocVw.ShellWindows()) {
-        if (ie.FullName.ToLower().EndsWith("iexplore.exe")) 
+        if (ie.FullName.ToLower().EndsWith("iexplore.exe") && ie.LocationURL.Length>0) 
           res.Add(new WebShortCut(ie.LocationName,ie.LocationURL));
       }
       return res;

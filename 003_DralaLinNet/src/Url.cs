@@ -101,13 +101,16 @@ namespace DralaLin.Net
 				url.Append("/");
 			}
 
-			// The file name is written only when both name and extension are non-empty, so a file
-			// without an extension is dropped.
-			if (this.file != null && this.file.Length > 0 && this.extension != null && this.extension.Length > 0)
+			// The file name is written when it is non-empty, and its extension after a '.' when
+			// that is non-empty too.
+			if (this.file != null && this.file.Length > 0)
 			{
 				url.Append(this.file);
-				url.Append(".");
-				url.Append(this.extension);
+				if (this.extension != null && this.extension.Length > 0)
+				{
+					url.Append(".");
+					url.Append(this.extension);
+				}
 			}
 
 			if (this.querystring != null)
@@ -139,14 +142,9 @@ namespace DralaLin.Net
 			if (url.IndexOf("//") > -1) throw new System.ArgumentException("Invalid url.");
 
 			pos = url.IndexOf("/");
-			if (pos < 0) 
-			{
-				this.domain = url;
-				return;
-			}
-				
+			if (pos < 0) pos = url.Length;
 			this.domain = url.Substring(0, pos);
-			url = url.Substring(pos + 1);
+			url = url.Substring(Math.Min(pos + 1, url.Length));
 
 			// A port is taken only when exactly one ':' is present; int.Parse throws on a
 			// non-numeric port.
@@ -186,7 +184,11 @@ namespace DralaLin.Net
 
 			// filename and extension
 			pos = url.IndexOf(".");
-			if (pos < 0) return;
+			if (pos < 0)
+			{
+				this.file = url;
+				return;
+			}
 
 			this.file = url.Substring(0, pos);
 			this.extension = url.Substring(pos + 1);

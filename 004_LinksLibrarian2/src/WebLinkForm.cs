@@ -156,9 +156,9 @@ namespace LinksLibrarian2
 				lblError.Text = "Please enter a name.";
 				return;
 			}
-			if(!Uri.TryCreate(txtUrl.Text.Trim(), UriKind.Absolute, out url) || (url.Scheme != Uri.UriSchemeHttp && url.Scheme != Uri.UriSchemeHttps && url.Scheme != Uri.UriSchemeFtp))
+			if(!Uri.TryCreate(txtUrl.Text.Trim(), UriKind.Absolute, out url))
 			{
-				lblError.Text = "Please enter a web address (http, https or ftp).";
+				lblError.Text = "Please enter a full address, with its scheme.";
 				return;
 			}
 			if(link == null)

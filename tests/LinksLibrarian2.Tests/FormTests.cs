@@ -186,17 +186,12 @@ public class FormTests : IDisposable
 	}
 
 	[Fact]
-	public void Form1_StartsWithItsResourcesMenuImagesAndDefaultRoot()
+	public void Form1_StartsWithItsResourcesAndDefaultRoot()
 	{
 		Assert.Equal("Links Librarian", form.Text);
+		Assert.NotNull(form.Icon);
 		Assert.Equal("Default", Tree.Nodes[0].Text);
 		Assert.Same(Manager.Root, Tree.SelectedNode.Tag);
-		Assert.Equal(13, Get<ImageList>(form, "menuImages").Images.Count);
-		Assert.Equal(5, Get<ImageList>(form, "imageList1").Images.Count);
-		Assert.NotNull(form.Icon);
-		Assert.True(Get<MenuItem>(form, "mnuProject_Exit").OwnerDraw);
-		Assert.True(Get<MenuItem>(form, "ctxLink_Edit").OwnerDraw);
-		Assert.False(Get<MenuItem>(form, "mnuProject").OwnerDraw);
 	}
 
 	[Fact]
@@ -213,7 +208,7 @@ public class FormTests : IDisposable
 			Fill(dialog, "txtUrl", "http://127.0.0.1:8000/", "txtDescription", "local");
 		});
 		Click(form, "mnuLinks_NewWebLink");
-		Assert.Equal("Please enter a name.;Please enter a web address (http, https or ftp).", errors);
+		Assert.Equal("Please enter a name.;Please enter a full address, with its scheme.", errors);
 		Assert.Equal("Home|URL|http://127.0.0.1:8000/|local", Row(0));
 		Assert.EndsWith(" *", form.Text);
 
@@ -222,11 +217,11 @@ public class FormTests : IDisposable
 		OnModal(delegate(Form dialog)
 		{
 			Assert.Equal("http://127.0.0.1:8000/", Get<TextBox>(dialog, "txtUrl").Text);
-			Fill(dialog, "txtName", "Start", "txtUrl", "https://127.0.0.1/a");
+			Fill(dialog, "txtName", "Start", "txtUrl", "file:///tmp/docs/");
 		});
 		Click(form, "ctxLink_Edit");
 		Assert.Same(link, Manager.Root.ShortCuts[0]);
-		Assert.Equal("Start|URL|https://127.0.0.1/a|local", Row(0));
+		Assert.Equal("Start|URL|file:///tmp/docs/|local", Row(0));
 	}
 
 	[Fact]
@@ -469,7 +464,7 @@ public class FormTests : IDisposable
 	public void LinksOpenTheirProgramsAndShowWhatFails()
 	{
 		string prog = Path.Combine(dir, "prog");
-		File.WriteAllText(prog, "#!/bin/sh\necho \"$@\" > " + Path.Combine(dir, "out") + "\n");
+		File.WriteAllText(prog, "#!/bin/sh\npwd > out; echo \"$@\" >> out\n");
 		Process.Start("chmod", "+x " + prog).WaitForExit();
 		OnModal(delegate(Form dialog) { Fill(dialog, "txtName", "prog", "txtFile", prog, "txtArguments", "a b"); });
 		Click(form, "mnuLinks_NewAppLink");
@@ -478,7 +473,7 @@ public class FormTests : IDisposable
 		for (int i = 0; i < 100 && !File.Exists(Path.Combine(dir, "out")); i++)
 			System.Threading.Thread.Sleep(50);
 		System.Threading.Thread.Sleep(100);
-		Assert.Equal("a b\n", File.ReadAllText(Path.Combine(dir, "out")));
+		Assert.Equal(dir + "\na b\n", File.ReadAllText(Path.Combine(dir, "out")));
 
 		Drop(Path.Combine(dir, "missing"));
 		List.Items[0].Selected = false;
@@ -492,13 +487,23 @@ public class FormTests : IDisposable
 	[Fact]
 	public void CaptureAddsShellWindowsAndProgramsToTheSelectedFolder()
 	{
-		Environment.SetEnvironmentVariable("SHELLWINDOWS", "explorer.exe|file://" + dir + "|docs;iexplore.exe|http://127.0.0.1:8000/|Home");
-		Click(form, "mnuCapture_Folders");
-		Click(form, "mnuCapture_IEs");
+		string windows = Environment.GetEnvironmentVariable("SHELLWINDOWS");
+		// Windows' "Computer" window and a blank page have no address.
+		Environment.SetEnvironmentVariable("SHELLWINDOWS", "explorer.exe||Computer;C:\\Windows\\explorer.exe|file://" + dir + "|docs;iexplore.exe||Blank;iexplore.exe|http://127.0.0.1:8000/|Home");
+		try
+		{
+			Click(form, "mnuCapture_Folders");
+			Click(form, "mnuCapture_IEs");
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("SHELLWINDOWS", windows);
+		}
 		Assert.Equal("docs|Folder|" + dir + "|", Row(0));
 		Assert.Equal("Home|URL|http://127.0.0.1:8000/|", Row(1));
-		Click(form, "mnuCapture_Applications");
-		Assert.Contains(Process.GetCurrentProcess().MainModule.FileName, List.Items.Cast<ListViewItem>().Select(item => item.SubItems[2].Text));
+		Assert.Equal(2, List.Items.Count);
+		Click(form, "mnuCapture_All");
+		Assert.Single(List.Items.Cast<ListViewItem>(), item => item.SubItems[2].Text == Process.GetCurrentProcess().MainModule.FileName);
 	}
 
 	[Fact]

@@ -151,47 +151,25 @@ public class LinksLibraryTests
 	}
 
 	[Fact]
-	public void Capture_FindsShellWindowsAndRunningPrograms()
-	{
-		string dir = TempDir();
-		Environment.SetEnvironmentVariable("SHELLWINDOWS", "explorer.exe|file://" + dir + "|docs;iexplore.exe|http://127.0.0.1:8000/|Home;C:\\Windows\\explorer.exe|file:///tmp|tmp");
-		ShortCuts folders = ProcessCapturer.CaptureFolders();
-		ShortCuts ies = ProcessCapturer.CaptureIEs();
-		Assert.Equal(2, folders.Count);
-		Assert.Equal("docs", folders[0].Name);
-		Assert.Equal(dir, ((ExeShortCut)folders[0]).Path);
-		Assert.True(((ExeShortCut)folders[1]).IsDirectory);
-		Assert.Single(ies);
-		Assert.Equal("http://127.0.0.1:8000/", ((WebShortCut)ies[0]).Url.ToString());
-
-		string self = Process.GetCurrentProcess().MainModule.FileName;
-		int found = 0;
-		foreach (ExeShortCut sc in ProcessCapturer.CaptureAll())
-			if (Path.Combine(sc.Path, sc.File) == self)
-				found++;
-		Assert.Equal(1, found);
-	}
-
-	[Fact]
-	public void Links_OpenTheirProgramFolderAndShare()
+	public void Links_OpenTheirFolderAndLogOnToTheirShare()
 	{
 		string dir = TempDir();
 		string log = Path.Combine(dir, "log");
 		Script(dir, "net", "echo net \"$@\" >> " + log);
 		Script(dir, "explorer.exe", "echo explorer \"$@\" >> " + log);
-		string prog = Script(dir, "prog", "pwd > out; echo \"$@\" >> out");
-		Environment.SetEnvironmentVariable("PATH", dir + ":" + Environment.GetEnvironmentVariable("PATH"));
-
-		StringCollection args = new StringCollection();
-		args.AddRange(new string[] { "one", "two" });
-		LinkUtility.Execute(new ExeShortCut("prog", prog, args));
-		WaitFor(Path.Combine(dir, "out"));
-		Assert.Equal(new string[] { dir, "one two" }, File.ReadAllLines(Path.Combine(dir, "out")));
-
-		LinkUtility.Execute(new ExeShortCut("folder", dir));
-		WaitFor(log);
-		NetUse.Logon("\\\\server\\share\\dir\\app.exe", "me", "secret");
-		NetUse.Logon("/usr/bin/app", "me", "secret");
+		string path = Environment.GetEnvironmentVariable("PATH");
+		Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+		try
+		{
+			LinkUtility.Execute(new ExeShortCut("folder", dir));
+			WaitFor(log);
+			NetUse.Logon("\\\\server\\share\\dir\\app.exe", "me", "secret");
+			NetUse.Logon("/usr/bin/app", "me", "secret");
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("PATH", path);
+		}
 		string[] lines = File.ReadAllLines(log);
 		Assert.Equal(2, lines.Length);
 		Assert.Equal("explorer " + dir, lines[0]);

@@ -15,6 +15,8 @@ public class NetTests
 		Urls urls = new Urls();
 		urls.Add(Url.Parse("http://www.a.com:8080/d/e/f.htm?x=1&y=a=b#top"));
 		urls.Add(Url.Parse("https://a.com/d/f.htm?next=/x/y"));
+		urls.Add(Url.Parse("http://127.0.0.1:8000"));
+		urls.Add(Url.Parse("http://127.0.0.1:8000/dir/README?x=1"));
 		Url url = urls[0];
 		Assert.Equal("http", url.Protocol);
 		Assert.Equal("www.a.com", url.Domain);
@@ -29,6 +31,12 @@ public class NetTests
 		Assert.Equal("f", urls[1].File);
 		Assert.Equal("/x/y", urls[1].QueryString["next"].Value);
 		Assert.Equal("https://a.com/d/f.htm?next=/x/y", (string)urls[1]);
+		Assert.Equal("127.0.0.1", urls[2].Domain);
+		Assert.Equal(8000, urls[2].Port);
+		Assert.Equal("http://127.0.0.1:8000/", urls[2].ToString());
+		Assert.Equal("README", urls[3].File);
+		Assert.Equal("", urls[3].Extension);
+		Assert.Equal("http://127.0.0.1:8000/dir/README?x=1", urls[3].ToString());
 	}
 
 	[Fact]
