@@ -34,7 +34,7 @@ namespace DralaLin.Net.Example
 				else if (args.Length > 2 && args[1] == "post")
 					Console.WriteLine(WebRequests.Post(args[0], args[2]));
 			}
-			catch (Exception e) when (e is ArgumentException || e is System.Net.WebException)
+			catch (Exception e) when (e is ArgumentException || e is FormatException || e is System.Net.WebException)
 			{
 				Console.Error.WriteLine("error: " + e.Message);
 				return 1;

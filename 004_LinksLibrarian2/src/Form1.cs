@@ -2067,7 +2067,7 @@ namespace LinksLibrarian2
 				{
 					return;
 				}
-				string[] tosend = cc.Split('\n');
+				string[] tosend = cc.Split(new char[] {'\n'}, StringSplitOptions.RemoveEmptyEntries);
 				foreach(string s in tosend)
 				{
 					if(s.IndexOf("://") > -1)

@@ -442,7 +442,7 @@ public class FormTests : IDisposable
 		Assert.Equal(2, List.SelectedItems.Count);
 		Key("LinkBox_KeyDown", Keys.Control | Keys.C);
 		Assert.Equal("/bin\\sh\n/bin\\echo", Clipboard.GetDataObject().GetData(typeof(string)));
-		Clipboard.SetDataObject("http://127.0.0.1:8000/\n" + dir);
+		Clipboard.SetDataObject("http://127.0.0.1:8000/\n" + dir + "\n");
 		Select("Work");
 		Key("LinkBox_KeyDown", Keys.Control | Keys.V);
 		Assert.Equal("http://127.0.0.1:8000/|URL|http://127.0.0.1:8000/|", Row(0));
