@@ -118,6 +118,9 @@ namespace DralaLin.LinksLibrary {
       if (mover==null) return false;
       if (mover.Parent==null) return false;
       if (newparent==null) return false;
+      for (LinkTree node=newparent;node!=null;node=node.Parent) {
+        if (node==mover) return false;
+      }
 			// The tree is added to the new parent before being removed from the old one, and
 			// Parent is updated last.
 			newparent.ChildTrees.Add(mover);

@@ -360,6 +360,8 @@ public class FormTests : IDisposable
 		DragFolder("Docs", "Work", 8);
 		Assert.Equal("New Folder", Find(Tree.Nodes[0], "Work/Docs/New Folder").Text);
 		DragFolder("Docs", "Work", 0);
+		// A folder dropped on its own subfolder stays where it was.
+		DragFolder("Work", "Work/Docs", 0);
 		Assert.Single(Manager.Root.ChildTrees);
 		Assert.Equal(2, Manager.Root.ChildTrees[0].ChildTrees.Count);
 
