@@ -14,13 +14,14 @@ namespace DralaLin.Net.Utilities
 		{
 			Uri postUrl = new Uri(url);
 			HttpWebRequest req = (HttpWebRequest)WebRequest.Create(postUrl);
-			// The response object is never closed here, only its reader; a non-success status
-			// throws WebException from GetResponse.
-			HttpWebResponse response = (HttpWebResponse)req.GetResponse();
-			StreamReader sr = new StreamReader(response.GetResponseStream());
-			string result = sr.ReadToEnd();
-			sr.Close();
-			return result;
+			// A non-success status throws WebException from GetResponse.
+			using (HttpWebResponse response = (HttpWebResponse)req.GetResponse())
+			{
+				StreamReader sr = new StreamReader(response.GetResponseStream());
+				string result = sr.ReadToEnd();
+				sr.Close();
+				return result;
+			}
 		}
 
 		public static string Post(string url, string body)
@@ -36,9 +37,11 @@ namespace DralaLin.Net.Utilities
 			req.ContentType = "application/x-www-form-urlencoded";
 
 			// post the body
-			StreamWriter sw = new StreamWriter(req.GetRequestStream());
-			sw.Write(body);
-			sw.Close();
+			using (StreamWriter sw = new StreamWriter(req.GetRequestStream()))
+			{
+				sw.Write(body);
+				sw.Close();
+			}
 
 			// get the response
 			HttpWebResponse response = (HttpWebResponse)req.GetResponse();
