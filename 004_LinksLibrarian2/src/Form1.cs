@@ -153,6 +153,7 @@ namespace LinksLibrarian2
 			catch(Exception e)
 			{
 				Console.WriteLine(e.Message);
+				MessageBox.Show(this, e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 			return false;
 		}
@@ -226,9 +227,10 @@ namespace LinksLibrarian2
 
 		protected override void WndProc( ref Message m ) 
 		{
+			const int WM_SYSCOMMAND = 0x0112;
 			const int SC_MINIMIZE = 0xF020;
 
-			if (m.WParam.ToInt32() == SC_MINIMIZE) 
+			if (m.Msg == WM_SYSCOMMAND && m.WParam.ToInt32() == SC_MINIMIZE) 
 			{
 				mnuCtx_Hide_Click(this, EventArgs.Empty);
 				return;
@@ -830,8 +832,9 @@ namespace LinksLibrarian2
 
 		private void mnuProject_Open_Click(object sender, System.EventArgs e)
 		{
-			if(ofd.ShowDialog(this) == DialogResult.OK)
+			if(ofd.ShowDialog(this) == DialogResult.OK && CheckSave())
 			{
+				Mark(true);
 				filename = ofd.FileName;
 				OpenFile();
 			}

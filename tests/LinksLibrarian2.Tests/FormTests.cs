@@ -284,6 +284,11 @@ public class FormTests : IDisposable
 		form.GetType().GetField("filename", Private).SetValue(form, file);
 		Click(form, "mnuProject_Save");
 		Assert.Equal("Links Librarian", form.Text);
+		string caption = null;
+		OnModal(delegate(Form box) { caption = box.Text; box.Close(); });
+		form.GetType().GetField("filename", Private).SetValue(form, Path.Combine(dir, "missing", "lib.lnklib"));
+		Click(form, "mnuProject_Save");
+		Assert.Equal("Error", caption);
 
 		Form1 opened = Start(new Form1(file));
 		Get<TreeView>(opened, "FolderBox").SelectedNode = Find(Get<TreeView>(opened, "FolderBox").Nodes[0], "Work");
@@ -303,12 +308,23 @@ public class FormTests : IDisposable
 		Assert.Equal("Old", Tree.Nodes[0].Text);
 		Assert.Same(Manager.Root, Tree.SelectedNode.Tag);
 
-		string caption = null;
+		caption = null;
 		OnModal(delegate(Form box) { caption = box.Text; box.Close(); });
 		form.GetType().GetField("filename", Private).SetValue(form, Path.Combine(dir, "missing.xml"));
 		Call(form, "OpenFile");
 		Assert.Equal("Error", caption);
 		Assert.Equal("Old", Tree.Nodes[0].Text);
+
+		// Changes saved on opening another library go to the library open now, not to the chosen one.
+		Click(form, "mnuLinks_NewFolder");
+		OnModal(delegate(Form dialog)
+		{
+			dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+			Answer("Yes");
+			dialog.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
+		});
+		Click(form, "mnuProject_Open");
+		Assert.Equal("Default", Tree.Nodes[0].Text);
 	}
 
 	[Fact]
@@ -519,6 +535,8 @@ public class FormTests : IDisposable
 		Assert.False(form.Visible);
 		Assert.True(Get<MenuItem>(form, "mnuCtx_Hide").Checked);
 		Click(form, "mnuCtx_Show");
+		Assert.True(form.Visible);
+		Call(form, "WndProc", new object[] { Message.Create(form.Handle, 0, (IntPtr)0xF020, IntPtr.Zero) });
 		Assert.True(form.Visible);
 		object[] minimize = { Message.Create(form.Handle, 0x0112, (IntPtr)0xF020, IntPtr.Zero) };
 		Call(form, "WndProc", minimize);
