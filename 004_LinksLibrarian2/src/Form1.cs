@@ -835,8 +835,12 @@ namespace LinksLibrarian2
 			if(ofd.ShowDialog(this) == DialogResult.OK && CheckSave())
 			{
 				Mark(true);
+				string last = filename;
 				filename = ofd.FileName;
-				OpenFile();
+				if(!OpenFile())
+				{
+					filename = last;
+				}
 			}
 		}
 

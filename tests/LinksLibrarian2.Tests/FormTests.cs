@@ -273,6 +273,18 @@ public class FormTests : IDisposable
 		Assert.Equal("Temp|Folder|/tmp|work", Row(0));
 	}
 
+	// Types a file name into the Open dialog, then answers the box that follows.
+	void OpenChosen(string file, string answer)
+	{
+		OnModal(delegate(Form dialog)
+		{
+			dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+			Answer(answer);
+			dialog.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
+		});
+		Click(form, "mnuProject_Open");
+	}
+
 	[Fact]
 	public void Project_SavesOpensXmlAndBinaryLibrariesAndReportsOtherFiles()
 	{
@@ -317,14 +329,14 @@ public class FormTests : IDisposable
 
 		// Changes saved on opening another library go to the library open now, not to the chosen one.
 		Click(form, "mnuLinks_NewFolder");
-		OnModal(delegate(Form dialog)
-		{
-			dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-			Answer("Yes");
-			dialog.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
-		});
-		Click(form, "mnuProject_Open");
+		OpenChosen(file, "Yes");
 		Assert.Equal("Default", Tree.Nodes[0].Text);
+		// A file that fails to open is not the one that the next save writes.
+		string notes = Path.Combine(dir, "notes.txt");
+		File.WriteAllText(notes, "notes");
+		OpenChosen(notes, "OK");
+		Click(form, "mnuProject_Save");
+		Assert.Equal("notes", File.ReadAllText(notes));
 	}
 
 	[Fact]
